@@ -20,11 +20,11 @@ namespace P_1002_REQUESTRESET {
       string resultXML = "-1";
       using (WebClient client = new WebClient())
       {
-        resultXML = client.DownloadString(apiResponse);
+        resultXML = client.DownloadString(apiResponse).Trim();
       }
 
-      // "-1" is the server's answer for no pending step; any other reply is treated as a step
-      // code.
+      // "-1" is the server's answer for no pending step; any other reply, less surrounding white
+      // space, is treated as a step code.
       if (resultXML == "-1")
       {
         Console.WriteLine("NO hay necesidad de dar reset a ningun paso en la maquina {0}", oComp.IDComputadora);

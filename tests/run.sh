@@ -7,7 +7,7 @@ d=/home/operador/server-deploy
 mkdir -p /home/operador
 if [ -L $d ] || [ ! -e $d ]; then ln -sfn "$PWD/stubs/server-deploy" $d; fi
 port=18765
-python3 stubs/control_server.py $port PC12=12 PC666=666 'PCX=12; sh x' 2>/dev/null &
+python3 stubs/control_server.py $port PC12=12 PC666=666 'PCX=12; sh x' $'PCN=12\n' 2>/dev/null &
 server=$!
 trap 'kill $server' EXIT
 export HOME=$(mktemp -d) http_proxy=http://127.0.0.1:$port
@@ -28,6 +28,7 @@ check() {
 
 check "no step pending" PC0 "NO hay necesidad de dar reset a ningun paso en la maquina PC0" "$scripts"
 check "step 12 runs the reset script" PC12 "paso-reset-any: reset del paso 12" "paso-reboot:"
+check "a step sent with a trailing newline still runs" PCN "paso-reset-any: reset del paso 12" "paso-reboot:"
 check "step 666 runs the reboot script" PC666 "paso-reboot: reboot" "paso-reset-any:"
 check "a code with a space or ; starts nothing" PCX "Cerramos mono" "$scripts"
 check "that code was confirmed" PCX "NO hay necesidad" "$scripts"
