@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 
 namespace P_1002_REQUESTRESET {
   class MainClass {
-    public static string ArchivoParamGenerales = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "param_generales_computadora1.txt").ToString();
+    public static string ArchivoParamGenerales = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "param_generales_computadora1.txt");
 
     public MainClass() {
     }
