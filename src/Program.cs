@@ -16,11 +16,11 @@ namespace P_1002_REQUESTRESET {
       clsComputadora oComp = JsonConvert.DeserializeObject<clsComputadora>(strParam);
 
       // Escaping keeps the ID from altering the query; a null ID is sent as empty.
-      string apiResponse = "http://control-server.example/comandosServer/get_PasoReset?IDComputadora=" + Uri.EscapeDataString(oComp.IDComputadora ?? "");
+      string apiUrl = "http://control-server.example/comandosServer/get_PasoReset?IDComputadora=" + Uri.EscapeDataString(oComp.IDComputadora ?? "");
       string resultXML = "-1";
       using (WebClient client = new WebClient())
       {
-        resultXML = client.DownloadString(apiResponse).Trim();
+        resultXML = client.DownloadString(apiUrl).Trim();
       }
 
       // "-1" is the server's answer for no pending step; any other reply, less surrounding white
@@ -33,10 +33,10 @@ namespace P_1002_REQUESTRESET {
 
       // Avisamos que hemos tomado la orden
       string apiResponsePut = "-1";
-      apiResponse = "http://control-server.example/comandosServer/put_PasoReset?IDComputadora=" + Uri.EscapeDataString(oComp.IDComputadora ?? "");
+      apiUrl = "http://control-server.example/comandosServer/put_PasoReset?IDComputadora=" + Uri.EscapeDataString(oComp.IDComputadora ?? "");
       using (WebClient client = new WebClient())
       {
-        apiResponsePut = client.DownloadString(apiResponse);
+        apiResponsePut = client.DownloadString(apiUrl);
       }
 
       // The script runs only after the server answers "OK" to the put, so the step is confirmed as
